@@ -276,5 +276,48 @@ namespace SaiChe
             return instance;
         }
     }
+    /// <summary>
+    /// The header fields that are read: packetFormat (uint16) at byte 0, packetId at byte 5 and
+    /// playerCarIndex at byte 22. A packet shorter than 23 bytes throws.
+    /// </summary>
+    struct F12021PacketHeader
+    {
+        public ushort packetFormat;
+
+        public byte packetId;
+
+        public byte playerCarIndex;
+
+        public static F12021PacketHeader FromByteArray(byte[] data)
+        {
+            F12021PacketHeader instance = new F12021PacketHeader()
+            {
+                packetFormat = BitConverter.ToUInt16(data, 0),
+                packetId = data[5],
+                playerCarIndex = data[22]
+            };
+            return instance;
+        }
+    }
+
+    /// <summary>
+    /// One car's status record: traction control at startIndex and ABS at startIndex + 1.
+    /// </summary>
+    struct F12021CarStatusData
+    {
+        public byte tractionControl;
+
+        public byte antiLockBrakes;
+
+        public static F12021CarStatusData FromByteArray(byte[] data, int startIndex)
+        {
+            F12021CarStatusData instance = new F12021CarStatusData()
+            {
+                tractionControl = data[startIndex],
+                antiLockBrakes = data[startIndex + 1]
+            };
+            return instance;
+        }
+    }
     #endregion
 }

@@ -132,7 +132,7 @@ namespace SaiChe
         /// 发送数据的函数
         /// </summary>
         /// <param name="message"></param>
-        private void SendMessage(string message)
+        public void SendMessage(string message)
         {
             // Commands go out as UTF-8 text in report 1 with a one-second write timeout. When no
             // device is open, the message is dropped and only logged.

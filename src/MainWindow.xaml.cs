@@ -24,6 +24,10 @@ namespace SaiChe
         /// vendor id with the product id the device reports after the "iap" command.
         /// </summary>
         private USB2Connect uSB2Connect;
+        /// <summary>
+        /// The running main window, through which GameDataWindow sends its light commands.
+        /// </summary>
+        public static MainWindow mainWindow;
 
         /// <summary>
         /// Raw axis readings, written by the HID read callback on a worker thread and read by the
@@ -93,6 +97,7 @@ namespace SaiChe
         public MainWindow()
         {
             InitializeComponent();
+            mainWindow = this;
             // The shared list puts each function's ID in the same position as its index, so
             // SelectedIndex, the ID and the switch cases in ComboBox*_SelectionChanged and
             // ChuShiHua1 all agree. Reordering the list breaks that mapping. Index 0 is the empty
@@ -625,6 +630,18 @@ namespace SaiChe
         bool switchShake2 = false;
         bool switchShake3 = false;
         bool switchShake4 = false;
+        /// <summary>
+        /// Outputs set to TC or ABS; GameDataWindow sends a changed value's light command to the
+        /// first one set.
+        /// </summary>
+        public bool switchTC1 = false;
+        public bool switchTC2 = false;
+        public bool switchTC3 = false;
+        public bool switchTC4 = false;
+        public bool switchABS1 = false;
+        public bool switchABS2 = false;
+        public bool switchABS3 = false;
+        public bool switchABS4 = false;
         private void ComboBox1_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // theInit1 stays true until ChuShiHua1 has applied the device's stored functions.
