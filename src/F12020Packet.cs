@@ -349,6 +349,7 @@ description: Header
 
         }
     }
+
     /// <summary>
     /// The header fields that are read: packetFormat (uint16) at byte 0, packetId at byte 5 and
     /// playerCarIndex at byte 22. A packet shorter than 23 bytes throws.

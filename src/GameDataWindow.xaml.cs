@@ -22,8 +22,8 @@ namespace SaiChe
         }
 
         /// <summary>
-        /// Only the three F1 options create a reader thread; every other choice just logs its
-        /// one-based position. The threads are constructed here but Start is never called on them.
+        /// Only the three F1 options start a reader thread; every other choice just logs its
+        /// one-based position.
         /// </summary>
         private void Confirm_Click(object sender, RoutedEventArgs e)
         {
@@ -49,16 +49,19 @@ namespace SaiChe
                 // Each selection creates a new thread, so confirming twice would make two readers
                 // competing for the same UDP port.
                 Thread t = new Thread(new ThreadStart(GetF12021Data));
+                t.Start();
             }
             else if (RB5.IsChecked.Value)
             {
                 Console.WriteLine("6");
                 Thread t = new Thread(new ThreadStart(GetF12020Data));
+                t.Start();
             }
             else if (RB6.IsChecked.Value)
             {
                 Console.WriteLine("7");
                 Thread t = new Thread(new ThreadStart(GetF12019Data));
+                t.Start();
             }
             else if (RB7.IsChecked.Value)
             {
@@ -139,13 +142,13 @@ namespace SaiChe
         }
 
         /// <summary>
-        /// GetF12021 loops forever and never returns, so the change-detection loop below is reached
-        /// only if that call throws or is changed to run on its own thread.
+        /// GetF12021 loops forever, so it runs on its own thread while the loop below compares the
+        /// values it reads.
         /// </summary>
         private void GetF12021Data()
         {
             F12021Packet f12021 = new F12021Packet();
-            f12021.GetF12021();
+            new Thread(new ThreadStart(f12021.GetF12021)).Start();
 
             // Spins without sleeping while startGetData is true; Window_Closed clears it to end
             // the loop.
@@ -209,7 +212,7 @@ namespace SaiChe
         private void GetF12020Data()
         {
             F12020Packet f12020 = new F12020Packet();
-            f12020.GetF12020();
+            new Thread(new ThreadStart(f12020.GetF12020)).Start();
 
             while (startGetData)
             {
@@ -263,7 +266,7 @@ namespace SaiChe
         private void GetF12019Data()
         {
             F12019Packet f12019 = new F12019Packet();
-            f12019.GetF12019();
+            new Thread(new ThreadStart(f12019.GetF12019)).Start();
 
             while (startGetData)
             {

@@ -644,6 +644,9 @@ namespace SaiChe
         public bool switchABS4 = false;
         private void ComboBox1_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            // Set ahead of the theInit1 guard, so the functions ChuShiHua1 applies at start count.
+            switchTC1 = CB1.SelectedIndex == 1;
+            switchABS1 = CB1.SelectedIndex == 2;
             // theInit1 stays true until ChuShiHua1 has applied the device's stored functions.
             // Without this guard, those programmatic selections would be sent straight back to the
             // device.
@@ -685,6 +688,8 @@ namespace SaiChe
         }
         private void ComboBox2_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            switchTC2 = CB2.SelectedIndex == 1;
+            switchABS2 = CB2.SelectedIndex == 2;
             if (theInit1 == false)
             {
                 switch (CB2.SelectedIndex)
@@ -721,6 +726,8 @@ namespace SaiChe
         }
         private void ComboBox3_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            switchTC3 = CB3.SelectedIndex == 1;
+            switchABS3 = CB3.SelectedIndex == 2;
             if (theInit1 == false)
             {
                 switch (CB3.SelectedIndex)
@@ -757,6 +764,8 @@ namespace SaiChe
         }
         private void ComboBox4_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            switchTC4 = CB4.SelectedIndex == 1;
+            switchABS4 = CB4.SelectedIndex == 2;
             if (theInit1 == false)
             {
                 switch (CB4.SelectedIndex)
