@@ -88,20 +88,20 @@ namespace SaiChe
     }
 
     /// <summary>
-    /// Motion packet: the header, 22 fixed-size car records, then four-wheel arrays for the
+    /// Motion packet: the header, 20 fixed-size car records, then four-wheel arrays for the
     /// player's car only. Of those arrays, only the first five are decoded here.
     /// </summary>
     struct F12019PacketMotionData
         {
         public F12019PacketHeader header;
         /*
-                        PacketHeader 体头,该数据包的开始   24 bytes
+                        PacketHeader 体头,该数据包的开始   23 bytes
         */
 
         private F12019CarMotionData[] m_carMotionData;
 
         /*
-                首部之后的数据基于22辆车的数组。其中包含各辆车的以下数据:
+                首部之后的数据基于20辆车的数组。其中包含各辆车的以下数据:
                 必要时，您可以使用playerCarIndex字段确定玩家车辆
         */
 
@@ -228,37 +228,37 @@ namespace SaiChe
         public float m_frontWheelsAngle;
 
         /// <summary>
-        /// Needs a buffer that reaches the last wheelSlip float at 1419, so at least 1423 bytes.
+        /// Needs a buffer that reaches the last wheelSlip float at 1299, so at least 1303 bytes.
         /// Shorter input throws an ArgumentException from BitConverter, which the receive loop
         /// catches and skips.
         /// </summary>
         public static F12019PacketMotionData FromByteArray(byte[] data)
         {
             // Each wheel array holds four consecutive floats, 16 bytes, in RL, RR, FL, FR order.
-            // For example, suspension position reads 1343, 1347, 1351, 1355, and velocity starts
-            // right after, at 1359.
+            // For example, suspension position reads 1223, 1227, 1231, 1235, and velocity starts
+            // right after, at 1239.
             F12019PacketMotionData instance = new F12019PacketMotionData()
             {
                 header = F12019PacketHeader.FromByteArray(data),
-                m_carMotionData = new F12019CarMotionData[22],
-                m_suspensionPosition = new[] { BitConverter.ToSingle(data, 1343), BitConverter.ToSingle(data, 1347), BitConverter.ToSingle(data, 1351), BitConverter.ToSingle(data, 1355) },
-                m_suspensionVelocity = new[] { BitConverter.ToSingle(data, 1359), BitConverter.ToSingle(data, 1363), BitConverter.ToSingle(data, 1367), BitConverter.ToSingle(data, 1371) },
-                m_suspensionAcceleration = new[] { BitConverter.ToSingle(data, 1375), BitConverter.ToSingle(data, 1379), BitConverter.ToSingle(data, 1383), BitConverter.ToSingle(data, 1387) },
-                m_wheelSpeed = new[] { BitConverter.ToSingle(data, 1391), BitConverter.ToSingle(data, 1395), BitConverter.ToSingle(data, 1399), BitConverter.ToSingle(data, 1403) },
-                wheelSlip = new[] { BitConverter.ToSingle(data, 1407), BitConverter.ToSingle(data, 1411), BitConverter.ToSingle(data, 1415), BitConverter.ToSingle(data, 1419) }
+                m_carMotionData = new F12019CarMotionData[20],
+                m_suspensionPosition = new[] { BitConverter.ToSingle(data, 1223), BitConverter.ToSingle(data, 1227), BitConverter.ToSingle(data, 1231), BitConverter.ToSingle(data, 1235) },
+                m_suspensionVelocity = new[] { BitConverter.ToSingle(data, 1239), BitConverter.ToSingle(data, 1243), BitConverter.ToSingle(data, 1247), BitConverter.ToSingle(data, 1251) },
+                m_suspensionAcceleration = new[] { BitConverter.ToSingle(data, 1255), BitConverter.ToSingle(data, 1259), BitConverter.ToSingle(data, 1263), BitConverter.ToSingle(data, 1267) },
+                m_wheelSpeed = new[] { BitConverter.ToSingle(data, 1271), BitConverter.ToSingle(data, 1275), BitConverter.ToSingle(data, 1279), BitConverter.ToSingle(data, 1283) },
+                wheelSlip = new[] { BitConverter.ToSingle(data, 1287), BitConverter.ToSingle(data, 1291), BitConverter.ToSingle(data, 1295), BitConverter.ToSingle(data, 1299) }
             };
-            // The car records start after the 24-byte header and are 60 bytes apart. Car i starts
-            // at 24 + i*60, so car 21 starts at 1284 and ends at 1343.
-            for (int i = 0; i < 22; i++)
+            // The car records start after the 23-byte header and are 60 bytes apart. Car i starts
+            // at 23 + i*60, so car 19 starts at 1163 and ends at 1222.
+            for (int i = 0; i < 20; i++)
             {
-                instance.m_carMotionData[i] = F12019CarMotionData.FromByteArray(data, 24 + (i * 60));
+                instance.m_carMotionData[i] = F12019CarMotionData.FromByteArray(data, 23 + (i * 60));
             }
             return instance;
         }
     }
 
     /// <summary>
-    /// Status packet: the header followed by 22 per-car status records.
+    /// Status packet: the header followed by 20 per-car status records.
     /// </summary>
     struct F12019PacketCarStatusData
     {
@@ -271,13 +271,13 @@ namespace SaiChe
             F12019PacketCarStatusData instance = new F12019PacketCarStatusData()
             {
                 header = F12019PacketHeader.FromByteArray(data),
-                carStatusData = new F12019CarStatusData[22],
+                carStatusData = new F12019CarStatusData[20],
             };
-            // Uses the same 24-byte start and 60-byte stride as the motion records, so car 21 is
-            // read from offset 1284.
-            for (int i = 0; i < 22; i++)
+            // Starts after the 23-byte header with a 56-byte stride, so car 19 is read from
+            // offset 1087.
+            for (int i = 0; i < 20; i++)
             {
-                instance.carStatusData[i] = F12019CarStatusData.FromByteArray(data, 24 + (i * 60));
+                instance.carStatusData[i] = F12019CarStatusData.FromByteArray(data, 23 + (i * 56));
             }
             return instance;
         }
@@ -395,7 +395,7 @@ namespace SaiChe
                                 {
                                     F12019PacketCarStatusData obj = F12019PacketCarStatusData.FromByteArray(receivedBytes);
                                     // playerCarIndex comes from the wire, so it is checked against
-                                    // the 22 records before use. An out-of-range index leaves TC
+                                    // the 20 records before use. An out-of-range index leaves TC
                                     // and ABS untouched.
                                     if (header.playerCarIndex < obj.carStatusData.Length)
                                     {

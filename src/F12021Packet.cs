@@ -267,11 +267,11 @@ namespace SaiChe
                 header = F12021PacketHeader.FromByteArray(data),
                 carStatusData = new F12021CarStatusData[22],
             };
-            // Uses the same 24-byte start and 60-byte stride as the motion records: car i at 24 +
-            // i*60.
+            // Starts after the 24-byte header with a 47-byte stride: car i at 24 + i*47, so car 21
+            // is read from offset 1011.
             for (int i = 0; i < 22; i++)
             {
-                instance.carStatusData[i] = F12021CarStatusData.FromByteArray(data, 24 + (i * 60));
+                instance.carStatusData[i] = F12021CarStatusData.FromByteArray(data, 24 + (i * 47));
             }
             return instance;
         }

@@ -18,15 +18,16 @@ namespace SaiChe.Tests
         }
 
         /// <summary>
-        /// A car-status packet (id 7) in which car i has TC 10 + i and ABS 40 + i.
+        /// A car-status packet (id 7) in which car i has TC 10 + i and ABS 40 + i; the defaults
+        /// are the 2020 layout.
         /// </summary>
-        public static byte[] CarStatusPacket(ushort format, byte playerCarIndex)
+        public static byte[] CarStatusPacket(ushort format, byte playerCarIndex, int headerLength = 24, int cars = 22, int stride = 60)
         {
-            byte[] data = Packet(24 + 22 * 60, format, 7, playerCarIndex);
-            for (int i = 0; i < 22; i++)
+            byte[] data = Packet(headerLength + cars * stride, format, 7, playerCarIndex);
+            for (int i = 0; i < cars; i++)
             {
-                data[24 + i * 60] = (byte)(10 + i);
-                data[25 + i * 60] = (byte)(40 + i);
+                data[headerLength + i * stride] = (byte)(10 + i);
+                data[headerLength + 1 + i * stride] = (byte)(40 + i);
             }
             return data;
         }
@@ -34,13 +35,13 @@ namespace SaiChe.Tests
         [Fact]
         public void F12021CarStatusPacketGivesHeaderAndPlayerTcAndAbs()
         {
-            F12021PacketCarStatusData packet = F12021PacketCarStatusData.FromByteArray(CarStatusPacket(2021, 3));
+            F12021PacketCarStatusData packet = F12021PacketCarStatusData.FromByteArray(CarStatusPacket(2021, 21, 24, 22, 47));
 
             Assert.Equal(2021, packet.header.packetFormat);
             Assert.Equal(7, packet.header.packetId);
-            Assert.Equal(3, packet.header.playerCarIndex);
-            Assert.Equal(13, packet.carStatusData[packet.header.playerCarIndex].tractionControl);
-            Assert.Equal(43, packet.carStatusData[packet.header.playerCarIndex].antiLockBrakes);
+            Assert.Equal(21, packet.header.playerCarIndex);
+            Assert.Equal(31, packet.carStatusData[packet.header.playerCarIndex].tractionControl);
+            Assert.Equal(61, packet.carStatusData[packet.header.playerCarIndex].antiLockBrakes);
         }
     }
 }

@@ -25,14 +25,15 @@ namespace SaiChe.Tests
         [Fact]
         public void F12019PacketsGiveHeaderPlayerStatusAndWheelSlip()
         {
-            F12019PacketCarStatusData status = F12019PacketCarStatusData.FromByteArray(CarStatusPacket(2019, 21));
-            F12019PacketMotionData motion = F12019PacketMotionData.FromByteArray(MotionPacket(1423, 2019, 1407));
+            F12019PacketCarStatusData status = F12019PacketCarStatusData.FromByteArray(CarStatusPacket(2019, 19, 23, 20, 56));
+            F12019PacketMotionData motion = F12019PacketMotionData.FromByteArray(MotionPacket(1343, 2019, 1287));
 
             Assert.Equal(2019, status.header.packetFormat);
             Assert.Equal(7, status.header.packetId);
-            Assert.Equal(21, status.header.playerCarIndex);
-            Assert.Equal(31, status.carStatusData[21].tractionControl);
-            Assert.Equal(61, status.carStatusData[21].antiLockBrakes);
+            Assert.Equal(19, status.header.playerCarIndex);
+            Assert.Equal(20, status.carStatusData.Length);
+            Assert.Equal(29, status.carStatusData[19].tractionControl);
+            Assert.Equal(59, status.carStatusData[19].antiLockBrakes);
             Assert.Equal(0, motion.header.packetId);
             Assert.Equal(new[] { 0.25f, 0.5f, 0.75f, 1f }, motion.wheelSlip);
         }
