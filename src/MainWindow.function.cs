@@ -70,6 +70,7 @@ namespace SaiChe
                     uSBConnect._hidDeviceMain.Attributes.ProductId);
                 Console.WriteLine(aPath);
                 Console.WriteLine(uSBConnect._hidDeviceMain.IsOpen);
+                GetMessage();
                 this.Dispatcher.Invoke(() =>
                 {
                     Mask.Visibility = Visibility.Hidden;
@@ -429,12 +430,12 @@ namespace SaiChe
             {
                 // Bytes 3 and 4 of the reply: the low byte is the minimum and the high byte the
                 // maximum vibration level.
-                MinSlider.Value = BitConverter.ToInt16(getBytes, 3) % 0x100;
+                MinSlider.Value = BitConverter.ToUInt16(getBytes, 3) % 0x100;
             }
             );
             this.Dispatcher.Invoke(() =>
             {
-                MaxSlider.Value = BitConverter.ToInt16(getBytes, 3) / 0x100;
+                MaxSlider.Value = BitConverter.ToUInt16(getBytes, 3) / 0x100;
             });
             // theInit1 is cleared only after the UI updates have been dispatched, so the
             // SelectionChanged handlers they trigger send nothing.
@@ -456,7 +457,7 @@ namespace SaiChe
             {
                 filePath.Text = dlg.FileName;
                 // Any name containing ".bin" is accepted, with nothing else checked.
-                if (dlg.FileName.Contains(".bin")) isSelected = true;
+                isSelected = dlg.FileName.Contains(".bin");
             }
         }
         private void Start_Click(object sender, RoutedEventArgs e)
@@ -560,11 +561,11 @@ namespace SaiChe
             Console.WriteLine(groupNum);
             // Stop-and-wait: a chunk advances only after the device echoes A5 F8, which sets
             // isGet. Until then the same chunk is resent every 2 ms.
+            isGet = false;
             while (index < groupNum)
             {
                 if (isGet)
                 {
-                    SendMessageGuJian(data);
                     isGet = false;
                     if (index < groupNum)
                     {

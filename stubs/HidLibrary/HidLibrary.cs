@@ -57,6 +57,7 @@ namespace HidLibrary
         private HidStream stream;
         private bool monitorDeviceEvents;
         private bool wasConnected;
+        private bool wasOpen;
 
         public HidDeviceAttributes Attributes;
         public HidDeviceCapabilities Capabilities;
@@ -102,7 +103,8 @@ namespace HidLibrary
         }
 
         /// <summary>
-        /// While true, Inserted and Removed are raised when the device comes back or goes away.
+        /// While true, Inserted and Removed are raised when the device comes back or goes away. An
+        /// open device is closed when it goes away and opened again when it comes back.
         /// </summary>
         public bool MonitorDeviceEvents
         {
@@ -136,10 +138,17 @@ namespace HidLibrary
             wasConnected = connected;
             if (connected)
             {
+                if (wasOpen)
+                {
+                    OpenDevice(DeviceMode.Overlapped, DeviceMode.Overlapped, ShareMode.ShareRead | ShareMode.ShareWrite);
+                }
                 Inserted?.Invoke();
             }
             else
             {
+                wasOpen = IsOpen;
+                stream?.Dispose();
+                stream = null;
                 Removed?.Invoke();
             }
         }
