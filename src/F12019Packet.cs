@@ -418,10 +418,10 @@ namespace SaiChe
                 /* 实时输出
                  * 
                  */ 
-                    string SQL = $"TC是{TC},ABS是{ABS}," + $"车轮偏转率是{wheelSlip[0]},{wheelSlip[1]},{wheelSlip[2]},{wheelSlip[3]}";
+                    string str = $"TC是{TC},ABS是{ABS}," + $"车轮偏转率是{wheelSlip[0]},{wheelSlip[1]},{wheelSlip[2]},{wheelSlip[3]}";
                     // Printed on every pass, including passes with no new data. Before the first
                     // packets arrive it shows 0 for TC and ABS and four zero slips.
-                    Console.WriteLine(SQL);
+                    Console.WriteLine(str);
             }
         }
         

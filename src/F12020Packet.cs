@@ -482,9 +482,9 @@ description: Header
                 /* 实时输出
                  * 
                  */ 
-                    string SQL = $"TC是{TC},ABS是{ABS}," + $"车轮偏转率是{wheelSlip[0]},{wheelSlip[1]},{wheelSlip[2]},{wheelSlip[3]}";
+                    string str = $"TC是{TC},ABS是{ABS}," + $"车轮偏转率是{wheelSlip[0]},{wheelSlip[1]},{wheelSlip[2]},{wheelSlip[3]}";
                     // Runs on every loop pass, whether or not a packet was just decoded.
-                    Console.WriteLine(SQL);
+                    Console.WriteLine(str);
             }
         }
         

@@ -65,10 +65,10 @@ namespace SaiChe
         {
             try
             {
-                string aPath = string.Format("Inserted  Hid  Device --> VID {0:X4}, PID {1:X4}",
+                string message = string.Format("Inserted  Hid  Device --> VID {0:X4}, PID {1:X4}",
                     uSBConnect._hidDeviceMain.Attributes.VendorId,
                     uSBConnect._hidDeviceMain.Attributes.ProductId);
-                Console.WriteLine(aPath);
+                Console.WriteLine(message);
                 Console.WriteLine(uSBConnect._hidDeviceMain.IsOpen);
                 GetMessage();
                 this.Dispatcher.Invoke(() =>
@@ -85,10 +85,10 @@ namespace SaiChe
         {
             try
             {
-                string aPath = string.Format("Removed Hid Device --> VID {0:X4}, PID {1:X4}",
+                string message = string.Format("Removed Hid Device --> VID {0:X4}, PID {1:X4}",
                     uSBConnect._hidDeviceMain.Attributes.VendorId,
                     uSBConnect._hidDeviceMain.Attributes.ProductId);
-                Console.WriteLine(aPath);
+                Console.WriteLine(message);
                 this.Dispatcher.Invoke(() =>
                 {
                     Mask.Visibility = Visibility.Visible;
@@ -161,8 +161,8 @@ namespace SaiChe
         {
             try
             {
-                short path = uSBConnect._hidDeviceMain.Capabilities.InputReportByteLength;
-                if (path > 0)
+                short inputReportLength = uSBConnect._hidDeviceMain.Capabilities.InputReportByteLength;
+                if (inputReportLength > 0)
                 {
                     uSBConnect._hidDeviceMain.ReadReport(Device_InputReportReceived);
                     Console.WriteLine("Hid Input Report Callback Started.");
@@ -268,10 +268,10 @@ namespace SaiChe
             // nibble and CB2 in its low nibble, and the high byte carries CB3 and CB4 the same
             // way. For example, 0x0000_7153 gives CB1=5, CB2=3, CB3=7, CB4=1. A nibble of 0 or
             // above 7 leaves that box unchanged.
-            int testdata0 = BitConverter.ToInt16(getBytes, 1) % 0x100;
-            int testdata1 = BitConverter.ToInt16(getBytes, 1) / 0x100;
+            int cb12Functions = BitConverter.ToInt16(getBytes, 1) % 0x100;
+            int cb34Functions = BitConverter.ToInt16(getBytes, 1) / 0x100;
 
-            switch (testdata0 / 0x10)
+            switch (cb12Functions / 0x10)
             {
                 case 1:
                     {
@@ -311,7 +311,7 @@ namespace SaiChe
                         break;
                     }
             }
-            switch (testdata0 % 0x10)
+            switch (cb12Functions % 0x10)
             {
                 case 1:
                     {
@@ -349,7 +349,7 @@ namespace SaiChe
                         break;
                     }
             }
-            switch (testdata1 / 0x10)
+            switch (cb34Functions / 0x10)
             {
                 case 1:
                     {
@@ -387,7 +387,7 @@ namespace SaiChe
                         break;
                     }
             }
-            switch (testdata1 % 0x10)
+            switch (cb34Functions % 0x10)
             {
                 case 1:
                     {
@@ -621,8 +621,8 @@ namespace SaiChe
                     uSBConnect.vid = 0x0483;
                     uSBConnect.pid = 0x5710;
                     uSBConnect.UsbConnect();
-                    System.Threading.Thread Interact0 = new System.Threading.Thread(InitUSB);
-                    Interact0.Start();
+                    System.Threading.Thread initUSBThread = new System.Threading.Thread(InitUSB);
+                    initUSBThread.Start();
                 }
                 catch (Exception e) { Console.WriteLine(e); }
             }
@@ -673,10 +673,10 @@ namespace SaiChe
             FileStream fs = new FileStream(fileUrl, FileMode.Open, FileAccess.Read);
             try
             {
-                byte[] buffur = new byte[fs.Length];
-                var result = fs.Read(buffur, 0, (int)fs.Length);
+                byte[] buffer = new byte[fs.Length];
+                var result = fs.Read(buffer, 0, (int)fs.Length);
                 Console.WriteLine(result);
-                return buffur;
+                return buffer;
             }
             catch (Exception ex)
             {
@@ -691,7 +691,7 @@ namespace SaiChe
                 }
             }
         }
-        private void SendMessageGuJian(byte[] senData)
+        private void SendMessageGuJian(byte[] sendData)
         {
             try
             {
@@ -714,11 +714,11 @@ namespace SaiChe
                 // Only the last chunk may be shorter. Its unused tail stays 0xFF.
                 if (index < groupNum - 1)
                 {
-                    Array.Copy(senData, index * 58, report.Data, 6, 58);
+                    Array.Copy(sendData, index * 58, report.Data, 6, 58);
                 }
                 else
                 {
-                    Array.Copy(senData, index * 58, report.Data, 6, senData.Length - index * 58);
+                    Array.Copy(sendData, index * 58, report.Data, 6, sendData.Length - index * 58);
                 }
                 Console.WriteLine("发了一次" + index.ToString());
                 uSB2Connect._hidDeviceMain.WriteReport(report, 1000);
@@ -732,8 +732,8 @@ namespace SaiChe
         {
             try
             {
-                short path = uSB2Connect._hidDeviceMain.Capabilities.InputReportByteLength;
-                if (path > 0)
+                short inputReportLength = uSB2Connect._hidDeviceMain.Capabilities.InputReportByteLength;
+                if (inputReportLength > 0)
                 {
                     uSB2Connect._hidDeviceMain.ReadReport(Device_InputReportReceivedGu);
                     Console.WriteLine("Hid Input Report Callback Started.");

@@ -39,7 +39,7 @@ namespace SaiChe
         public short ry;
 
         /// <summary>
-        /// Axis travel as a whole percentage of 4095, recomputed every 5 ms by the SetNull* timers.
+        /// Axis travel as a whole percentage of 4095, recomputed every 5 ms by the Show* timers.
         /// </summary>
         public int xB;
         public int yB;
@@ -127,19 +127,19 @@ namespace SaiChe
 
 
             // Four 5 ms UI timers refresh the four axis displays independently of the report rate.
-            showTimer0.Tick += this.SetNullx;
+            showTimer0.Tick += this.ShowX;
             showTimer0.Interval = new TimeSpan(0, 0, 0, 0, 5);
             showTimer0.Start();
 
-            showTimer1.Tick += this.SetNully;
+            showTimer1.Tick += this.ShowY;
             showTimer1.Interval = new TimeSpan(0, 0, 0, 0, 5);
             showTimer1.Start();
 
-            showTimer2.Tick += this.SetNullz;
+            showTimer2.Tick += this.ShowZ;
             showTimer2.Interval = new TimeSpan(0, 0, 0, 0, 5);
             showTimer2.Start();
 
-            showTimer3.Tick += this.SetNullry;
+            showTimer3.Tick += this.ShowRy;
             showTimer3.Interval = new TimeSpan(0, 0, 0, 0, 5);
             showTimer3.Start();
 
@@ -152,8 +152,8 @@ namespace SaiChe
 
             // The wait for enumeration runs off the UI thread because InitUSB polls with Sleep
             // until the device is found.
-            System.Threading.Thread Interact0 = new System.Threading.Thread(InitUSB);
-            Interact0.Start();
+            System.Threading.Thread initUSBThread = new System.Threading.Thread(InitUSB);
+            initUSBThread.Start();
             System.Threading.Thread timer = new System.Threading.Thread(Timer0);
             timer.Start();
             // IsBackground is set after Start, which .NET allows. Timer0 also stops on its own
@@ -164,7 +164,7 @@ namespace SaiChe
         /// <summary>
         /// 油门值实时绑定
         /// </summary>
-        private void SetNullx(object sender, EventArgs e)
+        private void ShowX(object sender, EventArgs e)
         {
             // Integer scaling of a 0..4095 reading; for example 2048 * 100 / 4095 = 50. The
             // multiply happens in int, so it cannot overflow a short. A negative reading gives a
@@ -176,7 +176,7 @@ namespace SaiChe
         /// <summary>
         /// 刹车值实时绑定
         /// </summary>
-        private void SetNully(object sender, EventArgs e)
+        private void ShowY(object sender, EventArgs e)
         {
             yB = y * 100 / 4095;
             ShaCheBi.Text = yB.ToString() + "%";
@@ -185,7 +185,7 @@ namespace SaiChe
         /// <summary>
         /// 离合值实时绑定
         /// </summary>
-        private void SetNullz(object sender, EventArgs e)
+        private void ShowZ(object sender, EventArgs e)
         {
             zB = z * 100 / 4095;
             LiHeBi.Text = zB.ToString() + "%";
@@ -194,7 +194,7 @@ namespace SaiChe
         /// <summary>
         /// 手刹值实时绑定
         /// </summary>
-        private void SetNullry(object sender, EventArgs e)
+        private void ShowRy(object sender, EventArgs e)
         {
             ryB = ry * 100 / 4095;
             ShouShaBi.Text = ryB.ToString() + "%";
