@@ -517,8 +517,8 @@ namespace SaiChe
         /// <summary>
         /// 固件开始升级
         /// </summary>
-        byte data0 = 0xA5;
-        byte data1 = 0xF8;
+        byte headByte0 = 0xA5;
+        byte headByte1 = 0xF8;
         int index = 0;
         int groupNum = 0;
         bool isGet = true;
@@ -651,9 +651,8 @@ namespace SaiChe
             {
                 if (uSB2Connect._hidDeviceMain != null && uSB2Connect._hidDeviceMain.IsConnected && uSB2Connect._hidDeviceMain.IsOpen)
                 {
-                    // A5 F8 matches the header bytes data0 and data1 that every packet carries, so
-                    // the device acknowledges by echoing it.
-                    if (report.Data[0] == 0xA5 && report.Data[1] == 0xF8)
+                    // The device acknowledges a packet by echoing its header bytes, A5 F8.
+                    if (report.Data[0] == headByte0 && report.Data[1] == headByte1)
                     {
                         isGet = true;
                     }
@@ -704,8 +703,8 @@ namespace SaiChe
                 {
                     report.Data[i] = 0xFF;
                 }
-                report.Data[0] = data0;
-                report.Data[1] = data1;
+                report.Data[0] = headByte0;
+                report.Data[1] = headByte1;
                 report.Data[2] = Convert.ToByte(groupNum % 0x100);
                 report.Data[3] = Convert.ToByte(groupNum / 0x100);
                 report.Data[4] = Convert.ToByte(index % 0x100);
