@@ -48,19 +48,19 @@ namespace SaiChe
                 Console.WriteLine("5");
                 // Each selection creates a new thread, so confirming twice would make two readers
                 // competing for the same UDP port.
-                Thread t = new Thread(new ThreadStart(GetF12021Data));
+                Thread t = new Thread(GetF12021Data);
                 t.Start();
             }
             else if (RB5.IsChecked.Value)
             {
                 Console.WriteLine("6");
-                Thread t = new Thread(new ThreadStart(GetF12020Data));
+                Thread t = new Thread(GetF12020Data);
                 t.Start();
             }
             else if (RB6.IsChecked.Value)
             {
                 Console.WriteLine("7");
-                Thread t = new Thread(new ThreadStart(GetF12019Data));
+                Thread t = new Thread(GetF12019Data);
                 t.Start();
             }
             else if (RB7.IsChecked.Value)
@@ -148,7 +148,7 @@ namespace SaiChe
         private void GetF12021Data()
         {
             F12021Packet f12021 = new F12021Packet();
-            new Thread(new ThreadStart(f12021.GetF12021)).Start();
+            new Thread(f12021.GetF12021).Start();
 
             // Spins without sleeping while startGetData is true; Window_Closed clears it to end
             // the loop.
@@ -212,7 +212,7 @@ namespace SaiChe
         private void GetF12020Data()
         {
             F12020Packet f12020 = new F12020Packet();
-            new Thread(new ThreadStart(f12020.GetF12020)).Start();
+            new Thread(f12020.GetF12020).Start();
 
             while (startGetData)
             {
@@ -266,7 +266,7 @@ namespace SaiChe
         private void GetF12019Data()
         {
             F12019Packet f12019 = new F12019Packet();
-            new Thread(new ThreadStart(f12019.GetF12019)).Start();
+            new Thread(f12019.GetF12019).Start();
 
             while (startGetData)
             {

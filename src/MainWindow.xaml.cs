@@ -216,7 +216,6 @@ namespace SaiChe
 
         private IntPtr WinProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
-            IntPtr Result = IntPtr.Zero;
             switch (msg)
             {
                 case WM_EXITSIZEMOVE:
@@ -235,7 +234,7 @@ namespace SaiChe
                     }
                     break;
             }
-            return Result;
+            return IntPtr.Zero;
         }
         /// <summary>
         /// 窗口拖拽实现
@@ -606,21 +605,21 @@ namespace SaiChe
             TestButton2.Visibility = Visibility.Visible;
             SendMessage("ledz");
             time10 = nowTime;
-            TButton2.IsEnabled = false; ;
+            TButton2.IsEnabled = false;
         }
         private void TButton3_Click(object sender, RoutedEventArgs e)
         {
             SendMessage("ledy");
             TestButton3.Visibility = Visibility.Visible;
             time11 = nowTime;
-            TButton3.IsEnabled = false; ;
+            TButton3.IsEnabled = false;
         }
         private void TButton4_Click(object sender, RoutedEventArgs e)
         {
             SendMessage("ledx");
             TestButton4.Visibility = Visibility.Visible;
             time12 = nowTime;
-            TButton4.IsEnabled = false; ;
+            TButton4.IsEnabled = false;
         }
 
         /// <summary>
