@@ -58,7 +58,7 @@ namespace SaiChe.Tests
         public void F12020ReaderKeepsThePlayersValuesFromValidPackets()
         {
             F12020Packet reader = new F12020Packet();
-            new Thread(new ThreadStart(reader.GetF12020)) { IsBackground = true }.Start();
+            new Thread(reader.GetF12020) { IsBackground = true }.Start();
 
             using (UdpClient sender = new UdpClient())
             {
